@@ -60,7 +60,7 @@ namespace DorvoRia.Core
             DocSnapshot snap;
             // Part checks also accept an assembly document; assembly and drawing checks each
             // accept only their own kind.
-            if (!Prepare(out snap, "Part", "Assembly")) return;
+            if (!Prepare(out snap, "part", "asm")) return;
             EnsureForm();
             mForm.Show(); mForm.Activate();
             // The snapshot is captured in the lambda, so the form runs the checks against the
@@ -72,7 +72,7 @@ namespace DorvoRia.Core
         public static void AssemblyCheck()
         {
             DocSnapshot snap;
-            if (!Prepare(out snap, "Assembly")) return;
+            if (!Prepare(out snap, "asm")) return;
             EnsureForm();
             mForm.Show(); mForm.Activate();
             mForm.RunAndLoad("装配", () => CheckEngine.RunAssemblyChecks(snap));
@@ -82,7 +82,7 @@ namespace DorvoRia.Core
         public static void DrawingCheck()
         {
             DocSnapshot snap;
-            if (!Prepare(out snap, "Drawing")) return;
+            if (!Prepare(out snap, "draw")) return;
             EnsureForm();
             mForm.Show(); mForm.Activate();
             mForm.RunAndLoad("工程图", () => CheckEngine.RunDrawingChecks(snap));
