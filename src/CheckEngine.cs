@@ -263,7 +263,7 @@ namespace DorvoRia.Core
             StandardPartsCheck(doc, obj);
             ElectricsCheck(doc, obj);
             UtilityCheck(doc, obj);
-            AppState.Add("装配", obj, "A12", "运动干涉(动态)", "信息", "建议使用 CAD 驱动约束/运动仿真验证运动干涉; 本工具提供静态干涉结果", "运动学检查需要仿真环境");
+            AppState.Add("装配", obj, "A08", "运动干涉(动态)", "信息", "建议使用 CAD 驱动约束/运动仿真验证运动干涉; 本工具提供静态干涉结果", "运动学检查需要仿真环境");
         }
 
         private static void GmpMaterialCheck(DocSnapshot doc, string objName)

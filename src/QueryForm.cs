@@ -274,8 +274,7 @@ namespace DorvoRia.Core
                 }
             }
 
-            // The hint is reset but the grid is not, so rows from the previous module stay visible
-            // until the next query runs.
+            grid.Rows.Clear();
             outHint.Text = "请输入参数后点击查询";
         }
 

@@ -95,9 +95,9 @@ namespace DorvoRia.Core
             // the object type and 3 the criterion.
             for (int i = 0; i < rows.Length; i++)
             {
-                string[] p = rows[i].Split(',');
-                // A row with fewer than four fields leaves the remaining cells null. A field after
-                // the fourth comma is not stored, so text after the third comma is cut off.
+                string[] p = rows[i].Split(new[] { ',' }, 4);
+                // A row with fewer than four fields leaves the remaining cells null. The fourth
+                // field keeps the rest of the row, commas included.
                 for (int j = 0; j < 4; j++) if (j < p.Length) L[i, j] = p[j];
             }
             return L;

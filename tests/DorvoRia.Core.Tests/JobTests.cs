@@ -56,7 +56,7 @@ namespace DorvoRia.Core.Tests
             {
                 Ui.Open(Ui.Sample("asm.json"));
                 Checks.AssemblyCheck();
-                Assert.Equal(new[] { "A01", "A02", "A03", "A04", "A05", "A06", "A07", "A09", "A10", "A11", "A12" },
+                Assert.Equal(new[] { "A01", "A02", "A03", "A04", "A05", "A06", "A07", "A09", "A10", "A11", "A08" },
                     AppState.Results.Select(r => r.CheckID));
                 Assert.Equal("警告", Ui.Rows("A01")[0].Result);
                 Assert.Equal("未通过", Ui.Rows("A02")[0].Result);
@@ -186,6 +186,18 @@ namespace DorvoRia.Core.Tests
                 Assert.Equal("18, 20, 22, 25, 28, 32, 36, 40, 45, 50, 56, 63, 70, 80, 90", rows[5][1]);
                 rows = Query("600");
                 Assert.Equal(new[] { "查询结果", "超出数据范围", "GB/T 1095", "支持轴径 6~500mm" }, rows.Single());
+            });
+        }
+
+        [Fact]
+        public void QueryPage_SwitchingPages_ClearsTheResultRows()
+        {
+            Ui.Run(() =>
+            {
+                Checks.CirclipQuery();
+                Assert.Equal(6, Query("20").Length);
+                Checks.KeywayQuery();
+                Assert.Equal(0, Ui.Find<DataGridView>(QueryPage(), g => true).Rows.Count);
             });
         }
 
