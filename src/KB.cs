@@ -38,10 +38,10 @@ namespace DorvoRia.Core
         }
 
         // ---------------- 配合判定 ----------------
-        // 每项: 推荐代码 + 可接受代码
         private static readonly string[] LoadNames = { "轻载", "中载", "重载", "特重/冲击载荷" };
         private static readonly string[] PurposeNames = { "滑动", "定位", "传动", "过盈连接" };
 
+        // 每项: 推荐代码 + 可接受代码
         private static readonly Dictionary<string, string[][]> BearingFits = new Dictionary<string, string[][]>
         {
             { "轴承-轴颈(旋转)", new[] { new[] { "js6", "j6", "k6" }, new[] { "k6", "k5", "m5", "m6", "js6" }, new[] { "n6", "m6", "p6" }, new[] { "p6", "n6", "r6" } } },
