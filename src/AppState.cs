@@ -25,9 +25,9 @@ namespace DorvoRia.Core {
         public static string GetProp(Dictionary<string,string> props, params string[] names)
         { if(props==null) return ""; foreach(var n in names) foreach(var kv in props) if(string.Equals(kv.Key,n,StringComparison.OrdinalIgnoreCase)) return kv.Value??""; return ""; }
         /* 材料“未设置/默认/Default/Generic/空”一律视为未正确设置 */
-        public static bool IsDefaultMaterial(string s){ s=(s??"").Trim(); return s==""||s.Equals("默认",StringComparison.OrdinalIgnoreCase)||s.Equals("Default",StringComparison.OrdinalIgnoreCase)||s.Equals("Generic",StringComparison.OrdinalIgnoreCase); }
+        public static bool IsDefaultMaterial(string s){ s=(s??"").Trim(); return s==""||s=="未设置"||s.Equals("默认",StringComparison.OrdinalIgnoreCase)||s.Equals("Default",StringComparison.OrdinalIgnoreCase)||s.Equals("Generic",StringComparison.OrdinalIgnoreCase); }
         /* 敏感词：区分“无命中(合规)”与“未检查(未检索)”，后者由调用方自行判定 */
         public static bool HitKeywords(IEnumerable<DocInfo> docs, string keys, out string hits)
-        { hits=""; string[] arr=keys.Split(','); foreach(var d in docs){ if(d==null) continue; string txt=GetProp(d.Props,"Comments","备注","注释","Keywords","关键词","Description","描述","名称","Title","标题"); foreach(var k in arr){ if(k.Trim()=="") continue; if((txt+d.Name).ToUpper().Contains(k.ToUpper())){ if(hits.Length<300) hits+=d.Name+"["+k+"]; "; return true; } } } return false; }
+        { hits=""; string[] arr=keys.Split(','); foreach(var d in docs){ if(d==null) continue; string txt=GetProp(d.Props,"Comments","备注","注释","Keywords","关键词","Description","描述","名称","Title","标题"); foreach(var k in arr){ if(k.Trim()=="") continue; if((txt+d.Name).ToUpper().Contains(k.Trim().ToUpper())){ if(hits.Length<300) hits+=d.Name+"["+k.Trim()+"]; "; break; } } } return hits!=""; }
     }
 }

@@ -97,19 +97,21 @@ namespace DorvoRia.Core
                 MessageBox.Show("暂无检查结果, 请先执行检查", "DorvoRia Res", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Title = "保存检查报告";
-            sfd.Filter = "Excel 报告 (*.xlsx)|*.xlsx|CSV 报告 (*.csv)|*.csv";
-            // The default name ends in .xlsx, so Excel output is chosen unless the user types a
-            // .csv name.
-            sfd.FileName = "检查报告_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".xlsx";
-            if (sfd.ShowDialog() == DialogResult.OK)
+            using (SaveFileDialog sfd = new SaveFileDialog())
             {
-                // The file type follows the extension of the chosen name, case-insensitively, not
-                // the filter index. The message shows whatever path the writer returns.
-                string g = sfd.FileName.ToLower().EndsWith(".csv")
-                    ? Report.WriteCsv(sfd.FileName) : Report.WriteExcel(sfd.FileName);
-                MessageBox.Show("报告已生成: " + g, "DorvoRia Res", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                sfd.Title = "保存检查报告";
+                sfd.Filter = "Excel 报告 (*.xlsx)|*.xlsx|CSV 报告 (*.csv)|*.csv";
+                // The default name ends in .xlsx, so Excel output is chosen unless the user types a
+                // .csv name.
+                sfd.FileName = "检查报告_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".xlsx";
+                if (sfd.ShowDialog() == DialogResult.OK)
+                {
+                    // The file type follows the extension of the chosen name, case-insensitively, not
+                    // the filter index. The message shows whatever path the writer returns.
+                    string g = sfd.FileName.ToLower().EndsWith(".csv")
+                        ? Report.WriteCsv(sfd.FileName) : Report.WriteExcel(sfd.FileName);
+                    MessageBox.Show("报告已生成: " + g, "DorvoRia Res", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
             }
         }
 

@@ -209,7 +209,7 @@ namespace DorvoRia.Core
         {
             // The input area is cleared and rebuilt on every module switch, so each handler
             // closure is bound to its own TextBox and kind.
-            inFlow.Controls.Clear();
+            for (int i = inFlow.Controls.Count - 1; i >= 0; i--) inFlow.Controls[i].Dispose();
 
             // 卡簧槽 和 键槽 已接入查询, 其余模块先露出输入区
             if (kind == QueryKind.Keyway || kind == QueryKind.Circlip)

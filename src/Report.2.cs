@@ -151,14 +151,14 @@ namespace DorvoRia.Core
             // "out.csv".
             string p = path.ToLower().EndsWith(".csv") ? path : path + ".csv";
             StringBuilder sb = new StringBuilder();
-            // Note and Basis are wrapped in quotes with inner quotes doubled. For example, a note
+            // Obj, Note and Basis are wrapped in quotes with inner quotes doubled. For example, a note
             // containing ab"c is written as "ab""c", so its commas and quotes stay in one column.
             sb.AppendLine("序号,阶段,检查对象,编号,检查项,结果,说明,判定依据");
             int n = 1;
             foreach (CheckResult r in AppState.Results)
             {
                 sb.Append(n).Append(',').Append(r.Stage).Append(',')
-                  .Append(r.Obj).Append(',').Append(r.CheckID).Append(',')
+                  .Append("\"").Append(r.Obj.Replace("\"", "\"\"")).Append("\",").Append(r.CheckID).Append(',')
                   .Append(r.Name).Append(',').Append(r.Result).Append(',')
                   .Append("\"").Append(r.Note.Replace("\"", "\"\"")).Append("\",\"")
                   .Append(r.Basis.Replace("\"", "\"\"")).AppendLine("\"");

@@ -114,7 +114,7 @@ namespace DorvoRia.Core.Tests
                     Assert.Equal(new byte[] { 0xEF, 0xBB, 0xBF }, bytes.Take(3));
                     string[] lines = File.ReadAllLines(Path.Combine(dir, file), Encoding.UTF8);
                     Assert.Equal("序号,阶段,检查对象,编号,检查项,结果,说明,判定依据", lines[0]);
-                    Assert.StartsWith("1,装配,装配,A01,文档保存状态,警告,\"存在未保存的修改\",\"\"", lines[1]);
+                    Assert.StartsWith("1,装配,\"装配\",A01,文档保存状态,警告,\"存在未保存的修改\",\"\"", lines[1]);
                     Assert.Equal(12, lines.Length);
                 }
             });

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DorvoRia.Core.Tests
 {
-    /// <summary>The rule tables in KB and the results window that the checks rest on.</summary>
+    /// <summary>The rule tables in KB and AppState and the results window that the checks rest on.</summary>
     public class RuleTests
     {
         [Fact]
@@ -49,8 +49,21 @@ namespace DorvoRia.Core.Tests
             }
             foreach (string m in new[] { "Stainless Steel", "PTFE", "UHMW-PE", "peek" })
                 Assert.Equal("警告", KB.GmpMaterialJudge(m, out detail, out advice));
-            foreach (string m in new[] { "Q235 碳钢", "", null, "Default", "Generic" })
+            Assert.Equal("未通过", KB.GmpMaterialJudge("Q235 碳钢", out detail, out advice));
+            foreach (string m in new[] { "", null, "Default", "Generic", "未设置" })
+            {
                 Assert.Equal("未通过", KB.GmpMaterialJudge(m, out detail, out advice));
+                Assert.Equal("材料未指定或为默认", detail);
+            }
+        }
+
+        [Fact]
+        public void HitKeywords_TrimsKeywordsListedWithSpaces()
+        {
+            string hits;
+            var docs = new[] { new DocInfo { Name = "罐体.ipt", Props = new System.Collections.Generic.Dictionary<string, string> { { "Comments", "内壁可CIP清洗" } } } };
+            Assert.True(AppState.HitKeywords(docs, "死角, CIP", out hits));
+            Assert.Equal("罐体.ipt[CIP]; ", hits);
         }
 
         [Fact]
