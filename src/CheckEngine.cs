@@ -210,11 +210,11 @@ namespace DorvoRia.Core
                 if (ff.ShowDialog() != DialogResult.OK) return;
                 foreach (FitItem it in ff.Items)
                 {
-                    string qing = it.Verdict; int seg = KB.SegIndex(it.DiaMM);
+                    int seg = KB.SegIndex(it.DiaMM);
                     // SegIndex returns below 0 for diameters over 500 mm. Those items are still
                     // recorded, but marked as out of table range.
-                    string det = "配合面: " + src + "; 直径 " + it.DiaMM.ToString("0.0") + " mm" + (seg < 0 ? " (>500mm 超出表范围)" : " (尺寸段 " + KB.SegName(seg) + ")") + "; 实际代码 " + it.Code + "; 推荐 " + it.Recommend + "; " + qing;
-                    AppState.Add("零件", "零件", "P09", "公差配合检查(" + it.Role + ")", qing, det, it.Basis);
+                    string det = "配合面: " + src + "; 直径 " + it.DiaMM.ToString("0.0") + " mm" + (seg < 0 ? " (>500mm 超出表范围)" : " (尺寸段 " + KB.SegName(seg) + ")") + "; 实际代码 " + it.Code + "; 推荐 " + it.Recommend + "; " + it.Verdict;
+                    AppState.Add("零件", "零件", "P09", "公差配合检查(" + it.Role + ")", it.Verdict, det, it.Basis);
 
                     // 配合面周边检查
                     FitAdjacentChecks(doc, it.Role, it.DiaMM, src);
@@ -268,8 +268,8 @@ namespace DorvoRia.Core
 
         private static void GmpMaterialCheck(DocSnapshot doc, string objName)
         {
-            List<DocInfo> L = doc.OpenDocs; int checkedN = 0, pass = 0, warn = 0, fail = 0; string badList = "";
-            foreach (DocInfo d in L)
+            int checkedN = 0, pass = 0, warn = 0, fail = 0; string badList = "";
+            foreach (DocInfo d in doc.OpenDocs)
             {
                 if (d == null) continue;
                 checkedN++;
@@ -364,7 +364,7 @@ namespace DorvoRia.Core
             // division from becoming 0/0. This entry always passes; it reports the share and
             // judges nothing.
             if (total == 0) AppState.Add("装配", objName, "A09", "外购件优先", "信息", "未统计到零部件", "");
-            else { double pct = (double)std / (double)total; AppState.Add("装配", objName, "A09", "外购件优先", "通过", "标准/外购件 " + std + "/" + total + " (" + pct.ToString("0%") + "): " + names, "优先选用标准外购件"); }
+            else { double pct = (double)std / total; AppState.Add("装配", objName, "A09", "外购件优先", "通过", "标准/外购件 " + std + "/" + total + " (" + pct.ToString("0%") + "): " + names, "优先选用标准外购件"); }
         }
 
         private static void ElectricsCheck(DocSnapshot doc, string objName)
@@ -431,7 +431,7 @@ namespace DorvoRia.Core
             if (sh.BorderRect != null)
             {
                 int outN = 0;
-                foreach (RectD r in sh.ViewRects) { RectD rr = r; if (RectOut(rr, sh.BorderRect, 0.5)) outN++; }
+                foreach (RectD r in sh.ViewRects) { if (RectOut(r, sh.BorderRect, 0.5)) outN++; }
                 if (outN > 0) AppState.Add("工程图", obj, "D06", "视图越界", "未通过", outN + " 个视图超出图框", "");
                 else AppState.Add("工程图", obj, "D06", "视图越界", "通过", "视图均在图框内", "");
             }
@@ -470,8 +470,8 @@ namespace DorvoRia.Core
             if (sh.BorderRect != null)
             {
                 int whereN = 0; string whereKind = "";
-                foreach (RectD r in sh.FcfRects) { RectD rr = r; if (RectOut(rr, sh.BorderRect, 0.2)) { whereN++; if (whereKind == "") whereKind = "形位公差"; } }
-                foreach (RectD r in sh.TexRects) { RectD rr = r; if (RectOut(rr, sh.BorderRect, 0.2)) { whereN++; if (whereKind == "") whereKind = "粗糙度"; } }
+                foreach (RectD r in sh.FcfRects) { if (RectOut(r, sh.BorderRect, 0.2)) { whereN++; if (whereKind == "") whereKind = "形位公差"; } }
+                foreach (RectD r in sh.TexRects) { if (RectOut(r, sh.BorderRect, 0.2)) { whereN++; if (whereKind == "") whereKind = "粗糙度"; } }
                 if (whereN > 0) AppState.Add("工程图", obj, "D16", "标注越界", "未通过", whereN + " 个标注超出图框, 如: " + whereKind, "");
                 else AppState.Add("工程图", obj, "D16", "标注越界", "通过", "标注均在图框内", "");
             }

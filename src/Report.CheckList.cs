@@ -113,11 +113,10 @@ namespace DorvoRia.Core
             List<string> names = new List<string>();
             foreach (var r in AppState.Results)
             {
-                var rr = (CheckResult)r;
                 // IDs are kept in the order they first appear in the results, and the name comes
                 // from that first result even if later results with the same ID have a different
                 // name.
-                if (!ids.Contains(rr.CheckID)) { ids.Add(rr.CheckID); names.Add(rr.Name); }
+                if (!ids.Contains(r.CheckID)) { ids.Add(r.CheckID); names.Add(r.Name); }
             }
             int rrow = startRow;
             for (int i = 0; i < ids.Count; i++)
@@ -128,12 +127,11 @@ namespace DorvoRia.Core
                 int total = 0, pass = 0, warn = 0, bad = 0;
                 foreach (var r in AppState.Results)
                 {
-                    var rr = (CheckResult)r;
-                    if (rr.CheckID != ids[i]) continue;
+                    if (r.CheckID != ids[i]) continue;
                     total++;
-                    if (rr.Result == "通过") pass++;
-                    else if (rr.Result == "警告") warn++;
-                    else if (rr.Result == "未通过") bad++;
+                    if (r.Result == "通过") pass++;
+                    else if (r.Result == "警告") warn++;
+                    else if (r.Result == "未通过") bad++;
                 }
                 ws.Cells[rrow, 1] = ids[i];
                 ws.Cells[rrow, 2] = names[i];
