@@ -145,8 +145,8 @@ namespace DorvoRia.Core
                     AppState.Add("零件", objName, "P14b", "GMP 接触材料", "未通过", "材料未指定或为默认", "直接接触物料必须用卫生级不锈钢(316L)");
                 else
                 {
-                    string g, a; string jv = KB.GmpMaterialJudge(mat, out g, out a);
-                    AppState.Add("零件", objName, "P14b", "GMP 接触材料", jv, "材料: " + mat + "; " + g, a);
+                    string det, adv; string verdict = KB.GmpMaterialJudge(mat, out det, out adv);
+                    AppState.Add("零件", objName, "P14b", "GMP 接触材料", verdict, "材料: " + mat + "; " + det, adv);
                 }
                 // A missing model counts as zero roughness marks and fails P14c. Unlike P08d, a
                 // count of -1 for unreadable also fails here.
@@ -203,7 +203,7 @@ namespace DorvoRia.Core
                 try { if (host != null) startDia = host.PickCylinderDiameterMM(out src); } catch { startDia = 0; }
                 // A cancelled dialog, unparsable text, or a diameter of zero or less ends the
                 // whole loop silently, with no P09 entry added.
-                if (startDia <= 0) { SimpleInput ed = new SimpleInput("公差配合检查", "请输入配合直径 (mm):", "30"); if (ed.ShowDialog() != DialogResult.OK) return; double.TryParse(ed.Value.Trim(), out startDia); if (startDia <= 0) return; }
+                if (startDia <= 0) { SimpleInput dlgDia = new SimpleInput("公差配合检查", "请输入配合直径 (mm):", "30"); if (dlgDia.ShowDialog() != DialogResult.OK) return; double.TryParse(dlgDia.Value.Trim(), out startDia); if (startDia <= 0) return; }
 
                 // 配合面列表窗体
                 FitForm ff = new FitForm(startDia, src);
@@ -229,7 +229,7 @@ namespace DorvoRia.Core
         {
             string obj = "零件(" + faceName + ")";
             // Only roles whose name starts with "轴承" get the P12 tolerance-grade entry.
-            bool nearRole = role.StartsWith("轴承");
+            bool isBearing = role.StartsWith("轴承");
             ModelInfo m = doc.Model;
             // A missing model counts as zero annotations here, so P10 and P11 fail rather than
             // report unreadable.
@@ -240,7 +240,7 @@ namespace DorvoRia.Core
             else AppState.Add("零件", obj, "P11", "配合面粗糙度", "未通过", "配合面未标注表面粗糙度", "推荐: " + KB.RaSuggest(role));
 
             // 轴承公差等级
-            if (nearRole)
+            if (isBearing)
             {
                 int seg = KB.SegIndex(diaMM);
                 string detail;
@@ -273,14 +273,14 @@ namespace DorvoRia.Core
             {
                 if (d == null) continue;
                 checkedN++;
-                string det; string adv; string jv = KB.GmpMaterialJudge(d.Material, out det, out adv);
+                string det; string adv; string verdict = KB.GmpMaterialJudge(d.Material, out det, out adv);
                 // Any verdict other than "合理", "可接受" or "警告" counts as a failure, including
                 // unknown or empty material.
-                if (jv == "合理") pass++; else if (jv == "可接受" || jv == "警告") warn++; else fail++;
+                if (verdict == "合理") pass++; else if (verdict == "可接受" || verdict == "警告") warn++; else fail++;
                 // The problem list stops growing once it reaches 400 characters. The entry that
                 // crosses the limit is still appended whole, so the text can run somewhat past
                 // 400. The counts still cover every document.
-                if (jv != "合理" && badList.Length < 400) badList += d.Name + "(" + d.Material + "): " + det + " | ";
+                if (verdict != "合理" && badList.Length < 400) badList += d.Name + "(" + d.Material + "): " + det + " | ";
             }
             if (checkedN == 0) AppState.Add("装配", objName, "A02", "GMP 材料合规", "信息", "未发现已加载的零件文档(仅检查已打开文档)", "");
             else if (fail == 0 && warn == 0) AppState.Add("装配", objName, "A02", "GMP 材料合规", "通过", "全部 " + checkedN + " 个零件材料符合 GMP 要求", "GMP 设备设计规范");
@@ -317,8 +317,8 @@ namespace DorvoRia.Core
             string where;
             // The active document is checked together with every open document, so keywords in any
             // loaded file satisfy this check.
-            List<DocInfo> L = new List<DocInfo>(); L.Add(new DocInfo { Name = doc.DisplayName, Props = doc.Props, Material = doc.MaterialName }); L.AddRange(doc.OpenDocs);
-            if (AppState.HitKeywords(L, "清洁,清洗,CIP,SIP,死角,排空,卫生,可清洗", out where))
+            List<DocInfo> docs = new List<DocInfo>(); docs.Add(new DocInfo { Name = doc.DisplayName, Props = doc.Props, Material = doc.MaterialName }); docs.AddRange(doc.OpenDocs);
+            if (AppState.HitKeywords(docs, "清洁,清洗,CIP,SIP,死角,排空,卫生,可清洗", out where))
                 AppState.Add("装配", objName, "A05", "清洁性设计要求", "通过", "已体现清洁性设计说明: " + where, "GMP 清洁性要求");
             else
                 AppState.Add("装配", objName, "A05", "清洁性设计要求", "警告", "未在文档属性中发现清洁/清洗/CIP/死角等设计要求说明", "GMP 要求: 设备应可清洁、无死角、易排空");
@@ -370,8 +370,8 @@ namespace DorvoRia.Core
         private static void ElectricsCheck(DocSnapshot doc, string objName)
         {
             string where;
-            List<DocInfo> L = new List<DocInfo>(); L.Add(new DocInfo { Name = doc.DisplayName, Props = doc.Props, Material = doc.MaterialName }); L.AddRange(doc.OpenDocs);
-            if (AppState.HitKeywords(L, "西门子,SIEMENS,联网,以太网,PROFINET,PLC,IP65,防爆,电气,变频器,伺服", out where))
+            List<DocInfo> docs = new List<DocInfo>(); docs.Add(new DocInfo { Name = doc.DisplayName, Props = doc.Props, Material = doc.MaterialName }); docs.AddRange(doc.OpenDocs);
+            if (AppState.HitKeywords(docs, "西门子,SIEMENS,联网,以太网,PROFINET,PLC,IP65,防爆,电气,变频器,伺服", out where))
                 AppState.Add("装配", objName, "A10", "电气选型/西门子联网", "通过", where, "电气元件选型技术要求");
             else
                 AppState.Add("装配", objName, "A10", "电气选型/西门子联网", "警告", "未发现电气选型/西门子联网相关说明", "如涉及电气元件, 需注明选型及联网(如西门子 PROFINET)要求");
@@ -380,8 +380,8 @@ namespace DorvoRia.Core
         private static void UtilityCheck(DocSnapshot doc, string objName)
         {
             string where;
-            List<DocInfo> L = new List<DocInfo>(); L.Add(new DocInfo { Name = doc.DisplayName, Props = doc.Props, Material = doc.MaterialName }); L.AddRange(doc.OpenDocs);
-            if (AppState.HitKeywords(L, "施工,动力,公用工程,压缩空气,纯化水,蒸汽,排风,水电气,安装要求,配孔,吊顶", out where))
+            List<DocInfo> docs = new List<DocInfo>(); docs.Add(new DocInfo { Name = doc.DisplayName, Props = doc.Props, Material = doc.MaterialName }); docs.AddRange(doc.OpenDocs);
+            if (AppState.HitKeywords(docs, "施工,动力,公用工程,压缩空气,纯化水,蒸汽,排风,水电气,安装要求,配孔,吊顶", out where))
                 AppState.Add("装配", objName, "A11", "施工/公共动力系统", "通过", where, "施工及公用动力安装技术要求");
             else
                 AppState.Add("装配", objName, "A11", "施工/公共动力系统", "警告", "未发现施工/公共动力系统相关说明(压缩空气/纯化水/蒸汽/排风/配孔/吊顶等)", "如涉及需补充技术要求");
@@ -469,10 +469,10 @@ namespace DorvoRia.Core
             // D16 标注越界
             if (sh.BorderRect != null)
             {
-                int whereN = 0; string whereKind = "";
-                foreach (RectD r in sh.FcfRects) { if (RectOut(r, sh.BorderRect, 0.2)) { whereN++; if (whereKind == "") whereKind = "形位公差"; } }
-                foreach (RectD r in sh.TexRects) { if (RectOut(r, sh.BorderRect, 0.2)) { whereN++; if (whereKind == "") whereKind = "粗糙度"; } }
-                if (whereN > 0) AppState.Add("工程图", obj, "D16", "标注越界", "未通过", whereN + " 个标注超出图框, 如: " + whereKind, "");
+                int outN = 0; string outKind = "";
+                foreach (RectD r in sh.FcfRects) { if (RectOut(r, sh.BorderRect, 0.2)) { outN++; if (outKind == "") outKind = "形位公差"; } }
+                foreach (RectD r in sh.TexRects) { if (RectOut(r, sh.BorderRect, 0.2)) { outN++; if (outKind == "") outKind = "粗糙度"; } }
+                if (outN > 0) AppState.Add("工程图", obj, "D16", "标注越界", "未通过", outN + " 个标注超出图框, 如: " + outKind, "");
                 else AppState.Add("工程图", obj, "D16", "标注越界", "通过", "标注均在图框内", "");
             }
             else AppState.Add("工程图", obj, "D16", "标注越界", "信息", "无图框可参考, 跳过", "");

@@ -108,9 +108,9 @@ namespace DorvoRia.Core
                 {
                     // The file type follows the extension of the chosen name, case-insensitively, not
                     // the filter index. The message shows whatever path the writer returns.
-                    string g = sfd.FileName.ToLower().EndsWith(".csv")
+                    string outPath = sfd.FileName.ToLower().EndsWith(".csv")
                         ? Report.WriteCsv(sfd.FileName) : Report.WriteExcel(sfd.FileName);
-                    MessageBox.Show("报告已生成: " + g, "DorvoRia Res", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show("报告已生成: " + outPath, "DorvoRia Res", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
         }

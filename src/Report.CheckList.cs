@@ -13,7 +13,7 @@ namespace DorvoRia.Core
         {
             // Must hold at least rows.Length rows; this table has exactly 75 entries (23 part, 12
             // assembly, 40 drawing), and a longer table would throw IndexOutOfRangeException.
-            string[,] L = new string[75, 4];
+            string[,] table = new string[75, 4];
             string[] rows = {
                 "P01,文档保存状态,零件,是否有未保存修改",
                 "P02,零件代号,零件,标题栏必填",
@@ -98,9 +98,9 @@ namespace DorvoRia.Core
                 string[] p = rows[i].Split(new[] { ',' }, 4);
                 // A row with fewer than four fields leaves the remaining cells null. The fourth
                 // field keeps the rest of the row, commas included.
-                for (int j = 0; j < 4; j++) if (j < p.Length) L[i, j] = p[j];
+                for (int j = 0; j < 4; j++) if (j < p.Length) table[i, j] = p[j];
             }
-            return L;
+            return table;
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace DorvoRia.Core
                 // name.
                 if (!ids.Contains(r.CheckID)) { ids.Add(r.CheckID); names.Add(r.Name); }
             }
-            int rrow = startRow;
+            int row = startRow;
             for (int i = 0; i < ids.Count; i++)
             {
                 // Results other than the three known values still count toward total. So total can
@@ -133,13 +133,13 @@ namespace DorvoRia.Core
                     else if (r.Result == "警告") warn++;
                     else if (r.Result == "未通过") bad++;
                 }
-                ws.Cells[rrow, 1] = ids[i];
-                ws.Cells[rrow, 2] = names[i];
-                ws.Cells[rrow, 3] = total;
-                ws.Cells[rrow, 4] = pass;
-                ws.Cells[rrow, 5] = warn;
-                ws.Cells[rrow, 6] = bad;
-                rrow++;
+                ws.Cells[row, 1] = ids[i];
+                ws.Cells[row, 2] = names[i];
+                ws.Cells[row, 3] = total;
+                ws.Cells[row, 4] = pass;
+                ws.Cells[row, 5] = warn;
+                ws.Cells[row, 6] = bad;
+                row++;
             }
         }
 

@@ -22,39 +22,39 @@ namespace DorvoRia.Core
                     // that would block the hidden instance.
                     xl.DisplayAlerts = false;
                     var wb = xl.Workbooks.Add();
-                    var hs = wb.Worksheets[1]; hs.Name = "汇总";
+                    var sumSheet = wb.Worksheets[1]; sumSheet.Name = "汇总";
                     // Passing After keeps the sheet order summary, detail, checklist.
-                    var ds = wb.Worksheets.Add(Type.Missing, hs); ds.Name = "明细";
-                    var ls = wb.Worksheets.Add(Type.Missing, ds); ls.Name = "检查项清单";
+                    var detailSheet = wb.Worksheets.Add(Type.Missing, sumSheet); detailSheet.Name = "明细";
+                    var listSheet = wb.Worksheets.Add(Type.Missing, detailSheet); listSheet.Name = "检查项清单";
 
                     // 汇总
-                    hs.Cells[1, 1] = "设计标注检查报告";
-                    hs.Cells[2, 1] = "检查时间: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                    hs.Cells[3, 1] = "工具版本: 1.3.0";
+                    sumSheet.Cells[1, 1] = "设计标注检查报告";
+                    sumSheet.Cells[2, 1] = "检查时间: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                    sumSheet.Cells[3, 1] = "工具版本: 1.3.0";
                     int pass, warn, fail, info;
                     AppState.Count(out pass, out warn, out fail, out info);
-                    hs.Cells[5, 1] = "检查项总数"; hs.Cells[5, 2] = AppState.Results.Count;
-                    hs.Cells[6, 1] = "通过"; hs.Cells[6, 2] = pass;
-                    hs.Cells[7, 1] = "警告"; hs.Cells[7, 2] = warn;
-                    hs.Cells[8, 1] = "未通过"; hs.Cells[8, 2] = fail;
-                    hs.Cells[9, 1] = "信息"; hs.Cells[9, 2] = info;
-                    hs.Cells[11, 1] = "按检查项统计:";
-                    hs.Cells[12, 1] = "编号"; hs.Cells[12, 2] = "检查项"; hs.Cells[12, 3] = "总数"; hs.Cells[12, 4] = "通过";
-                    hs.Cells[12, 5] = "警告"; hs.Cells[12, 6] = "未通过";
-                    BuildCheckStat(hs, 13);
-                    hs.Columns["A:F"].AutoFit();
+                    sumSheet.Cells[5, 1] = "检查项总数"; sumSheet.Cells[5, 2] = AppState.Results.Count;
+                    sumSheet.Cells[6, 1] = "通过"; sumSheet.Cells[6, 2] = pass;
+                    sumSheet.Cells[7, 1] = "警告"; sumSheet.Cells[7, 2] = warn;
+                    sumSheet.Cells[8, 1] = "未通过"; sumSheet.Cells[8, 2] = fail;
+                    sumSheet.Cells[9, 1] = "信息"; sumSheet.Cells[9, 2] = info;
+                    sumSheet.Cells[11, 1] = "按检查项统计:";
+                    sumSheet.Cells[12, 1] = "编号"; sumSheet.Cells[12, 2] = "检查项"; sumSheet.Cells[12, 3] = "总数"; sumSheet.Cells[12, 4] = "通过";
+                    sumSheet.Cells[12, 5] = "警告"; sumSheet.Cells[12, 6] = "未通过";
+                    BuildCheckStat(sumSheet, 13);
+                    sumSheet.Columns["A:F"].AutoFit();
 
                     // 明细
-                    string[] ds2 = { "序号","阶段","检查对象","编号","检查项","结果","说明","判定依据" };
-                    for (int i = 0; i < ds2.Length; i++) ds.Cells[1, i + 1] = ds2[i];
+                    string[] headers = { "序号","阶段","检查对象","编号","检查项","结果","说明","判定依据" };
+                    for (int i = 0; i < headers.Length; i++) detailSheet.Cells[1, i + 1] = headers[i];
                     int r = 2;
                     foreach (var cr in AppState.Results)
                     {
                         // The sequence number starts at 1 because data begins on row 2.
-                        ds.Cells[r, 1] = r - 1; ds.Cells[r, 2] = cr.Stage; ds.Cells[r, 3] = cr.Obj;
-                        ds.Cells[r, 4] = cr.CheckID; ds.Cells[r, 5] = cr.Name; ds.Cells[r, 6] = cr.Result;
-                        ds.Cells[r, 7] = cr.Note; ds.Cells[r, 8] = cr.Basis;
-                        var rng = ds.Cells[r, 6];
+                        detailSheet.Cells[r, 1] = r - 1; detailSheet.Cells[r, 2] = cr.Stage; detailSheet.Cells[r, 3] = cr.Obj;
+                        detailSheet.Cells[r, 4] = cr.CheckID; detailSheet.Cells[r, 5] = cr.Name; detailSheet.Cells[r, 6] = cr.Result;
+                        detailSheet.Cells[r, 7] = cr.Note; detailSheet.Cells[r, 8] = cr.Basis;
+                        var rng = detailSheet.Cells[r, 6];
                         switch (cr.Result)
                         {
                             // Excel reads Interior.Color as BGR, so 0xC8FFC8 is light green,
@@ -67,17 +67,17 @@ namespace DorvoRia.Core
                         }
                         r++;
                     }
-                    ds.Columns["A:H"].AutoFit();
+                    detailSheet.Columns["A:H"].AutoFit();
 
                     // 清单
-                    ls.Cells[1, 1] = "编号"; ls.Cells[1, 2] = "检查项";
-                    ls.Cells[1, 3] = "阶段"; ls.Cells[1, 4] = "说明";
+                    listSheet.Cells[1, 1] = "编号"; listSheet.Cells[1, 2] = "检查项";
+                    listSheet.Cells[1, 3] = "阶段"; listSheet.Cells[1, 4] = "说明";
                     for (int i = 0; i < CheckList.GetLength(0); i++)
                     {
-                        ls.Cells[i + 2, 1] = CheckList[i, 0]; ls.Cells[i + 2, 2] = CheckList[i, 1];
-                        ls.Cells[i + 2, 3] = CheckList[i, 2]; ls.Cells[i + 2, 4] = CheckList[i, 3];
+                        listSheet.Cells[i + 2, 1] = CheckList[i, 0]; listSheet.Cells[i + 2, 2] = CheckList[i, 1];
+                        listSheet.Cells[i + 2, 3] = CheckList[i, 2]; listSheet.Cells[i + 2, 4] = CheckList[i, 3];
                     }
-                    ls.Columns["A:D"].AutoFit();
+                    listSheet.Columns["A:D"].AutoFit();
 
                     // The extension test ignores case, so "a.XLSX" is kept and "a.csv" becomes
                     // "a.csv.xlsx".

@@ -80,8 +80,8 @@ namespace DorvoRia.Core
         private static void DrawIcon(Graphics g, int ox, int oy, int size, ToolIcon icon, Color bg)
         {
             // shared rounded-square backdrop
-            using (GraphicsPath bg2 = RoundedRect(ox + 1, oy + 1, size - 2, size - 2, 6))
-                using (SolidBrush bgb = new SolidBrush(bg)) g.FillPath(bgb, bg2);
+            using (GraphicsPath backdrop = RoundedRect(ox + 1, oy + 1, size - 2, size - 2, 6))
+                using (SolidBrush backdropBrush = new SolidBrush(bg)) g.FillPath(backdropBrush, backdrop);
 
             // The brushes and the pen are created per icon and disposed when the switch ends, so
             // no GDI objects outlive a call.
