@@ -131,27 +131,26 @@ namespace DorvoRia.Core
         /// <summary>挡圈沟槽查询</summary>
         public static void CirclipQuery()
         {
-            // The index passed to ShowQuery picks the query page: 0 circlip, 1 keyway, 2 O-ring, 3
-            // bearing retaining ring.
-            QueryForm.ShowQuery(0);
+            // ShowQuery's page index follows the QueryKind order.
+            QueryForm.ShowQuery((int)QueryKind.Circlip);
         }
 
         /// <summary>键槽尺寸查询</summary>
         public static void KeywayQuery()
         {
-            QueryForm.ShowQuery(1);
+            QueryForm.ShowQuery((int)QueryKind.Keyway);
         }
 
         /// <summary>O型圈沟槽查询</summary>
         public static void OringQuery()
         {
-            QueryForm.ShowQuery(2);
+            QueryForm.ShowQuery((int)QueryKind.Oring);
         }
 
         /// <summary>轴承挡圈安装查询</summary>
         public static void BearingRingQuery()
         {
-            QueryForm.ShowQuery(3);
+            QueryForm.ShowQuery((int)QueryKind.BearingRing);
         }
     }
 }
