@@ -65,16 +65,6 @@ namespace DorvoRia.Core
         }
 
         /// <summary>
-        /// These three colours and GarterPink are allocated as brushes on every draw, but no glyph
-        /// case draws with them.
-        /// </summary>
-        private static readonly Color ShineCol = Color.FromArgb(232, 192, 125);
-        private static readonly Color ShadowCol = Color.FromArgb(200, 138, 79);
-        private static readonly Color InkCol = Color.FromArgb(58, 36, 16);
-
-        private static readonly Color GarterPink = Color.FromArgb(242, 158, 182);
-
-        /// <summary>
         /// Draws one toolbar icon: a rounded square in the given color with a white glyph.
         /// </summary>
         private static void DrawIcon(Graphics g, int ox, int oy, int size, ToolIcon icon, Color bg)
@@ -85,10 +75,6 @@ namespace DorvoRia.Core
 
             // The brushes and the pen are created per icon and disposed when the switch ends, so
             // no GDI objects outlive a call.
-            using (SolidBrush shadowBrush = new SolidBrush(ShadowCol))
-            using (SolidBrush shineBrush = new SolidBrush(ShineCol))
-            using (SolidBrush inkBrush = new SolidBrush(InkCol))
-            using (SolidBrush garterBrush = new SolidBrush(GarterPink))
             using (SolidBrush whiteBrush = new SolidBrush(Color.White))
             using (Pen whitePen = new Pen(Color.White, 2))
             {
