@@ -57,7 +57,7 @@ namespace DorvoRia.Core
         public Dictionary<string, string> Props = new Dictionary<string, string>();
         public string Material = "";
         /// <summary>
-        /// Text-entry count for this document; 0 when none were read.
+        /// Surface-roughness symbol count for this document; 0 when none were read.
         /// </summary>
         public int TexCount = 0;
     }
@@ -74,7 +74,7 @@ namespace DorvoRia.Core
         public int DimCount = -1;          // -1 = host could not read (null); gates skipped, never faked
         public int FcfCount = -1;
         public int TexCount = -1;
-        public int DatumCount = -1;        // datum feature symbols (part profile)
+        public int DatumCount = -1;        // datum feature symbols
         public int ThreadNoteCount = -1;   // thread-spec text, vs ThreadFeatureCount
         /// <summary>
         /// Starts at 0, not -1; whether it could be read is carried separately by TolReadable.
@@ -83,7 +83,7 @@ namespace DorvoRia.Core
         public bool TolReadable = true;
         public string FirstTexText = "";
 
-        // --- part-profile model data ---
+        // --- feature data ---
         public int ThreadFeatureCount = -1;      // -1 = host could not read the part features
         public string ThreadDesignation = "";    // first thread feature's designation, e.g. "M8x1.25"
         /// <summary>
