@@ -131,7 +131,6 @@ namespace DorvoRia.Core
         /// <summary>挡圈沟槽查询</summary>
         public static void CirclipQuery()
         {
-            // ShowQuery's page index follows the QueryKind order.
             QueryForm.ShowQuery((int)QueryKind.Circlip);
         }
 
